@@ -8,7 +8,7 @@ namespace AppServer
     using System.Threading;
     using KNmPepmsBD.ServiceReference;
 
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class AppServer : IAppServerWcfContract
     {
         private static readonly string[] Providers = { "dspEmpleados", "dspNomina" };
