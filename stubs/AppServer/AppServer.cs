@@ -35,7 +35,7 @@ namespace AppServer
             return array == null ? Convert.ToString(value) : "{" + string.Join(", ", array.Select(Show)) + "}";
         }
 
-        private void Log(string operation, params object[] arguments)
+        private static void Log(string operation, params object[] arguments)
         {
             Console.WriteLine(operation + "(" + string.Join(", ", arguments.Select(Show)) + ")");
         }
