@@ -621,12 +621,13 @@ namespace KNmPepmsBD {
 
 		/// <summary>
 		/// The two values are kept so InicializaServer can rebuild the channel with them. The
-		/// previous channel is replaced without being closed.
+		/// previous channel is closed, or aborted when faulted, before it is replaced.
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
 			g_valueA = valueA;
 			g_valueB = valueB;
+            this.Dispose();
             KactusDiscovery.ServiceWrapper<IAppServerWcfContract> c = new KactusDiscovery.ServiceWrapper<IAppServerWcfContract>(valueA, valueB);
             this.com = c.Channel;
         }
