@@ -77,13 +77,13 @@ namespace KNmPepmsBD {
 			if (Params is DBNull) 
 				Params = "";
 
-			object[] NumParametros =  (Params is Object[] && !(Params is System.DBNull))?(Object[]) Params : new Object[1] {Params};	
+			object[] arrParametros =  (Params is Object[] && !(Params is System.DBNull))?(Object[]) Params : new Object[1] {Params};	
 
 			try
             {	
-				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref NumParametros, ref OwnerData);
+				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParametros, ref OwnerData);
 				// Params is always reset to an empty string after a successful call. Values the
-				// server returns through NumParametros are not copied back to the caller.
+				// server returns through arrParametros are not copied back to the caller.
 				Params = "";
 				
 				return retorno;
@@ -95,7 +95,7 @@ namespace KNmPepmsBD {
             catch (CommunicationException)
 			{ 
 				InicializaServer(); 
-				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref NumParametros, ref OwnerData);
+				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParametros, ref OwnerData);
 				Params = "";
 				
 				return retorno;
@@ -103,7 +103,7 @@ namespace KNmPepmsBD {
 			catch (TimeoutException)
 			{
 				InicializaServer();
-				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref NumParametros, ref OwnerData);
+				retorno = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref arrParametros, ref OwnerData);
 				Params = "";
 				
 				return retorno;
@@ -116,21 +116,21 @@ namespace KNmPepmsBD {
 
 		public object AS_DataRequest(string ProviderName, object Data)
 		{
-			object[] NumParametros;
+			object[] arrParametros;
 
 			// Any non-DBNull value must already be an object array, otherwise the cast throws
 			// InvalidCastException before the try block and it reaches COM unwrapped.
 			if (!(Data is DBNull)) 
-				NumParametros =  (Object[])Data;
+				arrParametros =  (Object[])Data;
 			else
 			{
-				NumParametros = new Object[1];
-				NumParametros[0] = "";
+				arrParametros = new Object[1];
+				arrParametros[0] = "";
 			}
 			
 			try
             {	
-                return com.AS_DataRequest(ProviderName, NumParametros);
+                return com.AS_DataRequest(ProviderName, arrParametros);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -139,7 +139,7 @@ namespace KNmPepmsBD {
             catch (CommunicationException)
 			{
 				InicializaServer();
-                return com.AS_DataRequest(ProviderName, NumParametros);
+                return com.AS_DataRequest(ProviderName, arrParametros);
 			}
 			catch (TimeoutException time)
 			{
