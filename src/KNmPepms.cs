@@ -77,7 +77,7 @@ namespace KNmPepmsBD {
 			if (Params is DBNull) 
 				Params = "";
 
-			object[] arrParametros =  (Params is Object[] && !(Params is System.DBNull))?(Object[]) Params : new Object[1] {Params};	
+			object[] arrParametros =  (Params is Object[])?(Object[]) Params : new Object[1] {Params};	
 
 			try
             {	
