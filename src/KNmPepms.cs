@@ -11,8 +11,8 @@ namespace KNmPepmsBD {
 		private object g_data_in;
 		private object g_data_out;
 		private string g_Txterror;
-		private string g_valueA;
-		private string g_valueB;
+		private string g_host;
+		private string g_port;
 		private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 
 		#region COMPONENTES
@@ -610,7 +610,7 @@ namespace KNmPepmsBD {
         #region Inicializar_canal_WCF
 		private void InicializaServer()
 		{
-            this.Set_Appserver(g_valueA, g_valueB);
+            this.Set_Appserver(g_host, g_port);
 
             // This call goes through the public ProgramLogin, which overwrites g_data_in with the
             // same value and turns communication or timeout failures into a 0 result, so a failed
@@ -625,8 +625,8 @@ namespace KNmPepmsBD {
 		/// </summary>
 		public void Set_Appserver(string valueA, string valueB)
 		{
-			g_valueA = valueA;
-			g_valueB = valueB;
+			g_host = valueA;
+			g_port = valueB;
             this.Dispose();
             KactusDiscovery.ServiceWrapper<IAppServerWcfContract> c = new KactusDiscovery.ServiceWrapper<IAppServerWcfContract>(valueA, valueB);
             this.com = c.Channel;
