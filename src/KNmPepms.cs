@@ -425,8 +425,7 @@ namespace KNmPepmsBD {
             try
             {
                 object[] tempDataIn = (Object[])pDataIN;
-                int iResp = com.GenerarRMT(tempDataIn);
-                return iResp;
+                return com.GenerarRMT(tempDataIn);
             }
             catch (System.ServiceModel.FaultException ex)
             {
@@ -628,8 +627,7 @@ namespace KNmPepmsBD {
 			g_host = valueA;
 			g_port = valueB;
             this.Dispose();
-            KactusDiscovery.ServiceWrapper<IAppServerWcfContract> c = new KactusDiscovery.ServiceWrapper<IAppServerWcfContract>(valueA, valueB);
-            this.com = c.Channel;
+            this.com = new KactusDiscovery.ServiceWrapper<IAppServerWcfContract>(valueA, valueB).Channel;
         }
 
 		private void OnChannelFaulted(object sender, EventArgs e)
