@@ -292,9 +292,9 @@ namespace KNmPepmsBD {
                 p_txtError = timeEx.Message;
                 return 0;
             }
-			catch (Exception ao)
+			catch (Exception ex)
 			{
-				throw new System.Runtime.InteropServices.COMException(ao.Message);
+				throw new System.Runtime.InteropServices.COMException(ex.Message);
             }
         }
 
@@ -334,9 +334,9 @@ namespace KNmPepmsBD {
 			{
                 throw new System.Runtime.InteropServices.COMException(timeEx.GetType().FullName + Message);
             }
-            catch (Exception ao)
+            catch (Exception ex)
 			{
-				throw new System.Runtime.InteropServices.COMException(ao.GetType().FullName + ao.Message);
+				throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + ex.Message);
             }
 		}
 
@@ -359,9 +359,9 @@ namespace KNmPepmsBD {
             {
                 throw new System.Runtime.InteropServices.COMException(time.GetType().FullName + "  " + this.Message);
             }
-            catch (Exception sd)
+            catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(sd.GetType().FullName + "  " + sd.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -383,9 +383,9 @@ namespace KNmPepmsBD {
             {
                 throw new System.Runtime.InteropServices.COMException(time.GetType().FullName + "  " + this.Message);
             }
-            catch (Exception sd)
+            catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(sd.GetType().FullName + "  " + sd.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -414,9 +414,9 @@ namespace KNmPepmsBD {
             {
                 throw new System.Runtime.InteropServices.COMException(time.GetType().FullName + "  " + this.Message);
             }
-            catch (Exception sd)
+            catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(sd.GetType().FullName + "  " + sd.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -439,9 +439,9 @@ namespace KNmPepmsBD {
             {
                 throw new System.Runtime.InteropServices.COMException(time.GetType().FullName + "  " + this.Message);
             }
-            catch (Exception sd)
+            catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(sd.GetType().FullName + "  " + sd.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -464,9 +464,9 @@ namespace KNmPepmsBD {
             {
                 throw new System.Runtime.InteropServices.COMException(time.GetType().FullName + "  " + this.Message);
             }
-            catch (Exception sd)
+            catch (Exception ex)
             {
-                throw new System.Runtime.InteropServices.COMException(sd.GetType().FullName + "  " + sd.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
         }
 
@@ -511,9 +511,9 @@ namespace KNmPepmsBD {
 
                 return iResp2;
             }
-            catch (Exception ao)
+            catch (Exception ex)
 			{
-                throw new System.Runtime.InteropServices.COMException(ao.GetType().FullName + "  " + ao.Message);
+                throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }
 		}
 
@@ -551,9 +551,9 @@ namespace KNmPepmsBD {
 				pStError = timeEx.Message;
 				return 0;
             }
-			catch (Exception ao)
+			catch (Exception ex)
 			{
-				throw new System.Runtime.InteropServices.COMException(ao.GetType().FullName + "  " + ao.Message);
+				throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }    
         }
 
@@ -598,9 +598,9 @@ namespace KNmPepmsBD {
 
                 return iResp2;
             }
-			catch (Exception ao)
+			catch (Exception ex)
 			{
-				throw new System.Runtime.InteropServices.COMException(ao.GetType().FullName + "  " + ao.Message);
+				throw new System.Runtime.InteropServices.COMException(ex.GetType().FullName + "  " + ex.Message);
             }   
 		}
         #endregion
