@@ -16,7 +16,7 @@ namespace KNmPepmsBD.Tests
         private const int Port = 8741;
         private ServiceHost host = AppServer.AppServer.Open(Port);
         private readonly StringWriter serverLog = new StringWriter();
-        private readonly KNmPepms server = new KNmPepms();
+        private readonly KNmPepms library = new KNmPepms();
         private object ownerData = "owner";
 
         public KNmPepmsTests()
@@ -24,9 +24,9 @@ namespace KNmPepmsBD.Tests
             Console.SetOut(serverLog);
         }
 
-        private IKNmPepms Client { get { return server; } }
+        private IKNmPepms Client { get { return library; } }
 
-        private Midas.IAppServer Midas { get { return server; } }
+        private Midas.IAppServer Midas { get { return library; } }
 
         private IKNmPepms LoggedIn()
         {
@@ -299,7 +299,7 @@ namespace KNmPepmsBD.Tests
         public void Dispose_ClosesTheChannel()
         {
             LoggedIn();
-            server.Dispose();
+            library.Dispose();
             object data;
             Assert.Throws<COMException>(() => Client.Generic(new object[] { "PEP001" }, out data));
         }
